@@ -144,11 +144,9 @@ public class MT_API
                             // limited acceleration.  Position is updated based on
                             // the current velocity.
                             double deltaPos = deltaP;
-                            // The direction of travel follows the current velocity, not the target
-                            // velocity. After a sign change of the target, the axis keeps moving
-                            // the old way for one step, because velocity is only reassigned
-                            // afterwards.
-                            if (vCurrent >= 0)
+                            // The direction of travel follows the sign of the target velocity,
+                            // as the velocity below does.
+                            if (s_targetVelocity[axis] >= 0)
                             {
                                 deltaPos = pCurrent + deltaP;
                             }

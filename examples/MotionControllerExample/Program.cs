@@ -28,21 +28,13 @@ namespace MotionControllerExample
             MT_API.MT_Set_Axis_Mode_Position(0);
             MT_API.MT_Set_Axis_Position_V_Max(0, 5000);
             MT_API.MT_Set_Axis_Position_P_Target_Abs(0, target);
-            int run = MT_API.RUN_ON;
-            int position = 0;
-            while (run != MT_API.RUN_OFF)
-            {
-                Thread.Sleep(100);
-                MT_API.MT_Get_Axis_Software_P_Now(0, ref position);
-                MT_API.MT_Get_Axis_Status_Run(0, ref run);
-                Console.WriteLine("  position " + position + " steps = "
-                    + MT_API.MT_Help_Step_Line_Steps_To_Real(STEP_ANGLE, DIV, PITCH, LINE_RATIO, position) + " mm");
-            }
+            PrintUntilStopped(0);
 
             Console.WriteLine("Axis 1, velocity mode, -2000 steps/s for a second:");
             MT_API.MT_Set_Axis_Mode_Velocity(1);
             MT_API.MT_Set_Axis_Velocity_V_Target_Abs(1, -2000);
             int velocity = 0;
+            int position = 0;
             for (int i = 0; i < 10; i++)
             {
                 Thread.Sleep(100);
@@ -55,14 +47,7 @@ namespace MotionControllerExample
             Console.WriteLine("Axis 0, home:");
             MT_API.MT_Set_Axis_Mode_Home_Home_Zero(0);
             MT_API.MT_Set_Axis_Home_V(0, 5000);
-            run = MT_API.RUN_ON;
-            while (run != MT_API.RUN_OFF)
-            {
-                Thread.Sleep(100);
-                MT_API.MT_Get_Axis_Software_P_Now(0, ref position);
-                MT_API.MT_Get_Axis_Status_Run(0, ref run);
-                Console.WriteLine("  position " + position);
-            }
+            PrintUntilStopped(0);
 
             Console.WriteLine("MT_Set_Axis_Halt_All: " + MT_API.MT_Set_Axis_Halt_All());
 
@@ -76,6 +61,23 @@ namespace MotionControllerExample
 
             Console.WriteLine("MT_Close_USB: " + MT_API.MT_Close_USB());
             Console.WriteLine("MT_DeInit: " + MT_API.MT_DeInit());
+        }
+
+        /// <summary>
+        /// Prints the axis position in steps and mm about every 100 ms until the axis stops.
+        /// </summary>
+        private static void PrintUntilStopped(ushort axis)
+        {
+            int run = MT_API.RUN_ON;
+            int position = 0;
+            while (run != MT_API.RUN_OFF)
+            {
+                Thread.Sleep(100);
+                MT_API.MT_Get_Axis_Software_P_Now(axis, ref position);
+                MT_API.MT_Get_Axis_Status_Run(axis, ref run);
+                Console.WriteLine("  position " + position + " steps = "
+                    + MT_API.MT_Help_Step_Line_Steps_To_Real(STEP_ANGLE, DIV, PITCH, LINE_RATIO, position) + " mm");
+            }
         }
     }
 }

@@ -92,22 +92,19 @@ namespace StepExtensionExample
             }
             WriteField(algorithm, message, 32, 39);
 
-            int rangeStart, rangeEnd;
-            if (!algorithm.GetComputeRange(message.Length, 0, 7, out rangeStart, out rangeEnd))
-            {
-                Console.WriteLine("Field at bit 0: range refused, nothing to cover");
-            }
+            WriteField(algorithm, message, 0, 7);
         }
 
         /// <summary>
         /// Computes the field over the range the algorithm picks, writes it into the message and
-        /// prints the message in hex.
+        /// prints the message in hex; prints the refusal when the algorithm gives no range.
         /// </summary>
         private static void WriteField(IProtocolAlgorithm algorithm, byte[] message, int fieldStartBit, int fieldEndBit)
         {
             int rangeStart, rangeEnd;
             if (!algorithm.GetComputeRange(message.Length, fieldStartBit, fieldEndBit, out rangeStart, out rangeEnd))
             {
+                Console.WriteLine("Field at bit " + fieldStartBit + ": range refused, nothing to cover");
                 return;
             }
             byte[] data = algorithm.GetComputeData(message, fieldStartBit, fieldEndBit);

@@ -143,6 +143,9 @@ public class MT_API
                             // Velocity mode: drive towards the target velocity with
                             // limited acceleration.  Position is updated based on
                             // the current velocity.
+                            // The step is capped by the target speed, so a target of zero holds
+                            // the position.
+                            if (deltaP > Math.Abs(s_targetVelocity[axis]) * dt) deltaP = Math.Abs(s_targetVelocity[axis]) * dt;
                             double deltaPos = deltaP;
                             // The direction of travel follows the sign of the target velocity,
                             // as the velocity below does.

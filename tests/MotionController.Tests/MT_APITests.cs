@@ -94,6 +94,11 @@ namespace MotionController.Tests
             int held = Position(1);
             Thread.Sleep(300);
             Assert.Equal(held, Position(1));
+
+            MT_API.MT_Set_Axis_Velocity_V_Target_Abs(1, 0);
+            Thread.Sleep(300);
+            Assert.Equal(MT_API.RUN_ON, Run(1));
+            Assert.Equal(held, Position(1));
         }
 
         [Fact]

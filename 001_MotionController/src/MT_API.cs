@@ -38,11 +38,11 @@ public class MT_API
     private const int AXIS_COUNT = 8;
 
     /// <summary>
-    /// Each call creates and starts a new timer without stopping the previous one. A second MT_Init
-    /// leaves two callbacks advancing the same state.
+    /// Each call stops a timer left by an earlier MT_Init, then creates and starts a new one.
     /// </summary>
     public static int MT_Init()
     {
+        if (s_timer != null) MT_DeInit();
         // Initialize default parameters.  Each axis starts in home mode with
         // acceleration 5000 units/s^2 and zero velocity/position.  The
         // target velocities are 5000 and the target position is zero.

@@ -27,14 +27,14 @@ public class MT_API
     // changed by the client via the MT_Set_Axis_* functions below.
     // Modes: 0 = home, 1 = velocity, 2 = position.
     private const int TIMER_INTERVAL = 100;  // milliseconds
-    private static int[] s_acceleration = new int[8];
-    private static int[] s_mode = new int[8];
-    private static int[] s_run = new int[8];
-    private static int[] s_velocity = new int[8];
-    private static int[] s_position = new int[8];
-    private static int[] s_targetVelocity = new int[8];
-    private static int[] s_targetVelocityP = new int[8];
-    private static int[] s_targetPosition = new int[8];
+    private static int[] s_acceleration = new int[AXIS_COUNT];
+    private static int[] s_mode = new int[AXIS_COUNT];
+    private static int[] s_run = new int[AXIS_COUNT];
+    private static int[] s_velocity = new int[AXIS_COUNT];
+    private static int[] s_position = new int[AXIS_COUNT];
+    private static int[] s_targetVelocity = new int[AXIS_COUNT];
+    private static int[] s_targetVelocityP = new int[AXIS_COUNT];
+    private static int[] s_targetPosition = new int[AXIS_COUNT];
     private const int AXIS_COUNT = 8;
 
     /// <summary>
@@ -50,7 +50,7 @@ public class MT_API
         {
             s_acceleration[i] = 5000;
             s_mode[i] = 0;
-            s_run[i] = 0;
+            s_run[i] = RUN_OFF;
             s_velocity[i] = 0;
             s_position[i] = 0;
             s_targetVelocity[i] = 5000;

@@ -60,7 +60,7 @@ public class MT_API
         s_timer = new Timer();
         s_timer.Interval = TIMER_INTERVAL;
         s_timer.AutoReset = true;
-        s_timer.Elapsed += new ElapsedEventHandler(MonitorTimer_Elapsed);
+        s_timer.Elapsed += MonitorTimer_Elapsed;
         s_timer.Start();
         return R_OK;
     }

@@ -94,39 +94,39 @@ public class MT_API
                 // Velocity reachable in this step and distance travelled
                 // in this step, both based on the speed at the start of
                 // the step and the acceleration magnitude.
-                double deltaV = Math.Abs(vCurrent) + s_acceleration[axis] * dt;
-                // deltaV and deltaP use the speed magnitude, so the model only ever accelerates.
-                // Nothing slows an axis down before a target. Example with speed 1000,
-                // acceleration 5000 and dt 0.1: deltaV = 1000 + 500 = 1500 and deltaP = 100 + 25 =
-                // 125.
+                double vReachable = Math.Abs(vCurrent) + s_acceleration[axis] * dt;
+                // vReachable and deltaP use the speed magnitude, so the model only ever
+                // accelerates. Nothing slows an axis down before a target. Example with speed 1000,
+                // acceleration 5000 and dt 0.1: vReachable = 1000 + 500 = 1500 and
+                // deltaP = 100 + 25 = 125.
                 double deltaP = Math.Abs(vCurrent) * dt + (s_acceleration[axis] * dt * dt) / 2.0;
                 switch (s_mode[axis])
                 {
                     case 2:
                         {
                             // Position mode: drive towards the target position at
-                            // a limited feed rate.  deltaPos is the new position,
-                            // limited so that the target is not passed.
-                            double deltaPos = deltaP;
+                            // a limited feed rate.  newPosition is limited so that
+                            // the target is not passed.
+                            double newPosition;
                             // The target is clamped so the axis stops exactly on it instead of
                             // overshooting. The stop check below relies on that equality after the
                             // Int32 conversion.
                             if (pCurrent > s_targetPosition[axis])
                             {
-                                deltaPos = pCurrent - deltaP;
-                                if (deltaPos < s_targetPosition[axis]) deltaPos = s_targetPosition[axis];
+                                newPosition = pCurrent - deltaP;
+                                if (newPosition < s_targetPosition[axis]) newPosition = s_targetPosition[axis];
                             }
                             else
                             {
-                                deltaPos = pCurrent + deltaP;
-                                if (deltaPos > s_targetPosition[axis]) deltaPos = s_targetPosition[axis];
+                                newPosition = pCurrent + deltaP;
+                                if (newPosition > s_targetPosition[axis]) newPosition = s_targetPosition[axis];
                             }
                             // Convert.ToInt32 rounds half to even and throws OverflowException
                             // beyond the Int32 range. That exception would escape inside the timer
                             // callback.
-                            s_position[axis] = Convert.ToInt32(deltaPos);
+                            s_position[axis] = Convert.ToInt32(newPosition);
                             // Limit velocity to the maximum position velocity
-                            double vLimit = deltaV;
+                            double vLimit = vReachable;
                             if (vLimit > Math.Abs(s_targetVelocityP[axis])) vLimit = Math.Abs(s_targetVelocityP[axis]);
                             // The sign comes from the position before this step. It is then
                             // cleared when the target is reached.
@@ -146,20 +146,20 @@ public class MT_API
                             // The step is capped by the target speed, so a target of zero holds
                             // the position.
                             if (deltaP > Math.Abs(s_targetVelocity[axis]) * dt) deltaP = Math.Abs(s_targetVelocity[axis]) * dt;
-                            double deltaPos = deltaP;
+                            double newPosition;
                             // The direction of travel follows the sign of the target velocity,
                             // as the velocity below does.
                             if (s_targetVelocity[axis] >= 0)
                             {
-                                deltaPos = pCurrent + deltaP;
+                                newPosition = pCurrent + deltaP;
                             }
                             else
                             {
-                                deltaPos = pCurrent - deltaP;
+                                newPosition = pCurrent - deltaP;
                             }
-                            s_position[axis] = Convert.ToInt32(deltaPos);
+                            s_position[axis] = Convert.ToInt32(newPosition);
                             // Limit velocity magnitude to the target
-                            double vLimit = deltaV;
+                            double vLimit = vReachable;
                             // The magnitude is capped by the target, and the sign is taken from
                             // the target. Velocity mode never stops on its own; only the stop and
                             // halt calls clear the run flag.
@@ -171,12 +171,12 @@ public class MT_API
                         {
                             // Home mode: drive towards position zero with the home
                             // speed.  The axis stops when zero is reached.
-                            double deltaPos = pCurrent > 0 ? pCurrent - deltaP : pCurrent + deltaP;
-                            // A sign change or zero in pCurrent * deltaPos means zero was reached
-                            // or passed, so the position snaps to zero. At pCurrent == 0 the
-                            // product is zero and the axis stops at once.
-                            s_position[axis] = Convert.ToInt32(pCurrent * deltaPos <= 0 ? 0 : deltaPos);
-                            double vLimit = deltaV;
+                            double newPosition = pCurrent > 0 ? pCurrent - deltaP : pCurrent + deltaP;
+                            // A sign change or zero in pCurrent * newPosition means zero was
+                            // reached or passed, so the position snaps to zero. At pCurrent == 0
+                            // the product is zero and the axis stops at once.
+                            s_position[axis] = Convert.ToInt32(pCurrent * newPosition <= 0 ? 0 : newPosition);
+                            double vLimit = vReachable;
                             // Home speed shares s_targetVelocity with velocity mode.
                             // MT_Set_Axis_Home_V therefore overwrites the velocity target, and the
                             // reverse is also true.
